@@ -31,7 +31,7 @@ namespace dalbenor.Pages {
         /// To modify move field declaration from designer file to code-behind file.
         /// </para>
         /// </summary>
-        protected global::dalbenor.Pages.MainMenu mainMenu;
+        protected global::dalbenor.MainMenu mainMenu;
         
         /// <summary>
         /// Footer1 control.

@@ -20,6 +20,7 @@ using dalbenor.Tools;
 using dalbenor.Utils;
 
 using ComPlusBulletinBoard = Dalbenor.Remoting.BulletinBoard;
+using String = System.String;
 
 namespace dalbenor.TripTrade
 {
@@ -216,7 +217,7 @@ namespace dalbenor.TripTrade
 
             bbCOM.SetProperty("INIPath", Application.Contents["strINIPath"]);
             var restrictions = MainConfiguration.GetDataSet.t_tt_bulletin_board_restrictions[0];
-            EmployeeInfosDataSet.t_tt_employeesRow employee = EmployeeInfo.GetDataSetFromCOM(CurrentSessionData.LoggedUserId).t_tt_employees[0];
+            EmployeeInfosDataSet.t_tt_employeesRow employee = Tools.EmployeeInfo.GetDataSetFromCOM(CurrentSessionData.LoggedUserId).t_tt_employees[0];
 
             InitCheckBoxList(lstBases, (string)bbCOM.GetProperty("AllBasesListStr"), 3,
                 employee.emp_base_s,

@@ -8,6 +8,7 @@ using System.Configuration;
 using System.Data;
 
 using Dalbenor.Remoting;
+using CrewmemberConfiguration = dalbenor.TripTrade.Tools.CrewmemberConfiguration;
 namespace dalbenor.TripTrade
 {
 	/// <summary>

@@ -36,7 +36,7 @@ namespace dalbenor.Utils
 
             // MapPath goes through HttpContext.Current, so this constructor only works while a web
             // request is being handled.
-            String sAssemblyFilename = HttpContext.Current.Server.MapPath(@"~\BIN\" + progId + ".dll");
+            string sAssemblyFilename = HttpContext.Current.Server.MapPath(@"~\BIN\" + progId + ".dll");
 
             m_Assembly = Assembly.LoadFrom(sAssemblyFilename);
             m_Type = m_Assembly.GetType(progId + "." + progId);
@@ -49,7 +49,7 @@ namespace dalbenor.Utils
         /// overloaded name, and a missing name gives a NullReferenceException on Invoke. Exceptions
         /// thrown inside the method arrive wrapped in TargetInvocationException.
         /// </summary>
-        public Object InvokeMethod(String sMethodName, params Object[] oParams)
+        public Object InvokeMethod(string sMethodName, params Object[] oParams)
         {
             MethodInfo miMethod = m_Type.GetMethod(sMethodName);
             return miMethod.Invoke(m_DCOMObject, oParams);
@@ -58,13 +58,13 @@ namespace dalbenor.Utils
         /// <summary>
         /// An unknown property name gives null here and a NullReferenceException on the next line.
         /// </summary>
-        public void SetProperty(String psPropertyName, Object pValue)
+        public void SetProperty(string psPropertyName, Object pValue)
         {
             PropertyInfo o = m_Type.GetProperty(psPropertyName);
             o.SetValue(m_DCOMObject, pValue, null);
         }
 
-        public Object GetProperty(String psPropertyName)
+        public Object GetProperty(string psPropertyName)
         {
             PropertyInfo o = m_Type.GetProperty(psPropertyName);
             return o.GetValue(m_DCOMObject, null);
