@@ -36,7 +36,7 @@ namespace dalbenor.Utils
 
             // MapPath goes through HttpContext.Current, so this constructor only works while a web
             // request is being handled.
-            string sAssemblyFilename = HttpContext.Current.Server.MapPath(@"~\BIN\" + progId + ".dll");
+            string sAssemblyFilename = HttpContext.Current.Server.MapPath("~/bin/" + progId + ".dll");
 
             m_Assembly = Assembly.LoadFrom(sAssemblyFilename);
             m_Type = m_Assembly.GetType(progId + "." + progId);

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" EnableViewState="false" EnableViewStateMac="false" Inherits="dalbenor.Pages.ctwcvalidate" %>
