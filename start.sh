@@ -29,7 +29,7 @@ mono "$ROOT/stubs/NETAllServers/bin/NETAllServers.exe" "$REMOTING_PORT" "$ROOT/s
 echo $! > "$RUN/server.pid"
 MONO_IOMAP=all fastcgi-mono-server4 /applications=/:"$ROOT/src" /socket=tcp:127.0.0.1:"$FCGI_PORT" > "$RUN/fastcgi.log" 2>&1 &
 echo $! > "$RUN/fastcgi.pid"
-nginx -p "$RUN" -c "$RUN/nginx.conf" &
+nginx -p "$RUN" -c "$RUN/nginx.conf" > "$RUN/nginx.log" 2>&1 &
 echo $! > "$RUN/nginx.pid"
 
 for i in $(seq 1 120); do

@@ -91,7 +91,13 @@ namespace dalbenor
 
 		protected void Application_Error(Object sender, EventArgs e)
 		{
-
+            // A 404 thrown by a page arrives wrapped in HttpUnhandledException; it goes to the 404 page.
+            HttpException inner = Server.GetLastError().GetBaseException() as HttpException;
+            if (inner != null && inner.GetHttpCode() == 404)
+            {
+                Server.ClearError();
+                Response.Redirect(Tools.Tools.CreateLink("ctw404.aspx"));
+            }
 		}
 
 		protected void Session_End(Object sender, EventArgs e)

@@ -79,17 +79,24 @@ namespace dalbenor.Controls
         }
 
         /// <summary>
-        /// Both message methods accept calls but keep nothing, so messages passed to them are not
-        /// shown.
+        /// Messages are shown in lblMessage, one a line.
         /// </summary>
         public void AddMessage(string psMessage)
         {
-
+            if (psMessage == null || psMessage == "")
+            {
+                return;
+            }
+            if (lblMessage.Text != "")
+            {
+                lblMessage.Text += "<br>";
+            }
+            lblMessage.Text += psMessage;
         }
 
         public void ClearMessages()
         {
-
+            lblMessage.Text = "";
         }
 
         public bool ShowItemHome
