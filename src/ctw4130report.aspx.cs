@@ -207,7 +207,8 @@ namespace dalbenor {
         private void RemoveLeadColumn() {
             for (int i = dgFlightCrew.Columns.Count - 1; i >= 0; i--) {
                 if (dgFlightCrew.Columns[i].HeaderText == "Lead") {
-                    dgFlightCrew.Columns.RemoveAt(i);
+                    // Hidden, not removed: Mono fails to reload the view state of a grid that lost a markup column.
+                    dgFlightCrew.Columns[i].Visible = false;
                     return;
                 }
             }
