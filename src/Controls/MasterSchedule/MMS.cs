@@ -69,6 +69,10 @@ namespace dalbenor.Controls.MasterSchedule
 
         protected override void Render(HtmlTextWriter writer)
         {
+            if (_elements.Count == 0)
+            {
+                return;
+            }
             writer.Write("<table class=\"mms\" border=\"1\" cellspacing=\"0\"><tr><th>Date</th>");
             foreach (MMSElement element in _elements)
             {
@@ -145,7 +149,7 @@ namespace dalbenor.Controls.MasterSchedule
         /// </summary>
         public RequestsDataSet.t_tt_request_groupsRow AddRequestGroup(RequestsDataSet pdsRequests)
         {
-            string[] aChosen = _mms.Page.Request.Form.GetValues(_mms.SelectionName);
+            string[] aChosen = HttpContext.Current.Request.Form.GetValues(_mms.SelectionName);
             if (aChosen == null)
             {
                 return null;
