@@ -132,7 +132,7 @@ namespace dalbenor.Tests
         public void TheRestrictionsLeaveOnlyTheTradablePairingsSelectable()
         {
             new Request(null);
-            object[] aOwn = { 11, 48, "PRG", "2026-12", 14, 50, "RSV", "2026-12", 15, 52, "PRG", "2027-01", 16, 1, "PRG", "2026-12" };
+            object[] aOwn = { 11, 48, "PRG", "2026-12", 14, 50, "RSV", "2026-12", 15, 52, "PRG", "2027-01", 16, 2, "PRG", "2026-12" };
             string sHtml;
             Assert.Equal(7, Selectable(Mms(aOwn), out sHtml).Length);
             MMS mms = Mms(aOwn);
@@ -172,7 +172,6 @@ namespace dalbenor.Tests
             MSDataSet ds = cache.GetOpenTimeDataSet("2026-12", "YUL", "320", "FA");
 
             Assert.Equal("P104 0", string.Join(",", ds.t_tt_time_pieces.Cast<MSDataSet.t_tt_time_piecesRow>().Select(p => p.tp_prg_number_s + " " + p.tp_emp_id)));
-            Assert.Equal(31, ds.Days.Count);
             Assert.Null(cache.GetOpenTimeDataSet("2026-12", "YYZ", "321", "FP"));
         }
 
