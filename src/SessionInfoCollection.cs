@@ -297,7 +297,7 @@ namespace dalbenor
             {
                 // Blocking is a marker file on disk, so it survives application restarts and
                 // applies to every new session.
-                return HttpContext.Current.Server.MapPath("blocked");
+                return HttpContext.Current.Server.MapPath("~/blocked");
             }
         }
 

@@ -54,7 +54,7 @@ namespace dalbenor.Pages {
             lock(Application["SICLock"]) {
                 if (((SessionInfoCollection)Application["SessionInfoCollection"]).AppBlocked) {
                     lbMessage.Text = "Application has been blocked by Administrator.";
-                } else if (Session["AdminAuthorized"] == null) {
+                } else if (Session["AdminAuthorized"] == null && ((SessionInfoCollection)Application["SessionInfoCollection"])[Session.SessionID].Status != SessionStatus.ShutdownInProgress) {
                     lbMessage.Text = "You are not authorized to visit this page.<br>\r\n\t\t\t\t\t\t             If you are an Administrator, please sign in again.";
                 } else {
                     lbMessage.Text = "Your session has been shutdown by Administrator.";

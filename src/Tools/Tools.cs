@@ -95,6 +95,12 @@ namespace dalbenor.Tools
 
         public static void WriteToFile(string psPath, string psText, bool pbAppend)
         {
+            // Mono has no drives: "C:\TEMP\x.log" would be written under a folder "C:" in the current
+            // folder, so it goes to "/TEMP/x.log".
+            if (Path.DirectorySeparatorChar == '/' && psPath.Length > 1 && psPath[1] == ':')
+            {
+                psPath = psPath.Substring(2).Replace('\\', '/');
+            }
             string sDir = Path.GetDirectoryName(psPath);
             if (sDir != "" && !Directory.Exists(sDir))
             {
