@@ -60,6 +60,22 @@ namespace dalbenor.Tests
         }
 
         [Fact]
+        public void AClearedMenuCacheIsRefilledThroughSignInForTheSignedInUser()
+        {
+            Browser admin = Browser.SignedIn(_site, "admin", "admin1");
+            Browser crew = Browser.SignedIn(_site, "jsmith", "cabin1");
+            admin.Get("Admin.aspx");
+            admin.Post("btnRefreshCache", "Refresh cache");
+            crew.Get("ctwcmainmenu.aspx");
+            Assert.EndsWith("/ctwcmainmenu.aspx", crew.Url.AbsolutePath);
+            Assert.Contains(">Flight Attendant Lead</a>", crew.Html);
+
+            Browser stranger = new Browser(_site);
+            stranger.Get("ctwcvalidate.aspx?userName=1001");
+            Assert.Contains("Please sign in.", stranger.Html);
+        }
+
+        [Fact]
         public void AMissingPageLandsOnThe404Page()
         {
             Browser browser = new Browser(_site);
