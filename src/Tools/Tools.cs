@@ -5,6 +5,7 @@ using System.Data;
 using System.IO;
 using System.Web;
 using System.Web.Caching;
+using System.Web.UI.WebControls;
 using System.Xml;
 
 namespace dalbenor.Tools
@@ -172,19 +173,21 @@ namespace dalbenor.Tools
             return (piMinutes / 60) + ":" + (piMinutes % 60).ToString("00");
         }
 
-        /// <summary>Splits a string of fixed-width codes into its codes, trimmed, empty ones left out.</summary>
-        public static string[] SplitFixedWidth(string psText, int piWidth)
+        /// <summary>
+        /// Replaces the items with the codes of a string of fixed-width codes, trimmed, empty ones
+        /// left out; text and value are the code.
+        /// </summary>
+        public static void SetItemsByText(ListItemCollection pItems, string psText, int piWidth)
         {
-            ArrayList codes = new ArrayList();
+            pItems.Clear();
             for (int i = 0; psText != null && piWidth > 0 && i < psText.Length; i += piWidth)
             {
                 string sCode = psText.Substring(i, Math.Min(piWidth, psText.Length - i)).Trim();
                 if (sCode != "")
                 {
-                    codes.Add(sCode);
+                    pItems.Add(new ListItem(sCode, sCode));
                 }
             }
-            return (string[])codes.ToArray(typeof(string));
         }
     }
 }

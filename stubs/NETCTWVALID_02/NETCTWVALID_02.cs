@@ -1,6 +1,7 @@
 // Stand-in for the validation component NETCTWVALID_02 (WEBCTWVALID), loaded by Utils/DCOM.cs from
 // the site's bin folder by reflection. It gets every answer from the crew application server's
 // validation type (Dalbenor.Remoting.NetctwValid, served by the stand-in in stubs/NETAllServers).
+using System;
 using Dalbenor.Remoting;
 
 namespace NETCTWVALID_02
@@ -25,12 +26,18 @@ namespace NETCTWVALID_02
             }
         }
 
-        private string List(string psList)
+        /// <summary>One answer of the server, keeping its LastErrorMessage.</summary>
+        private string Ask(Func<NetctwValid, string> pfQuestion)
         {
             NetctwValid server = Server;
-            string sItems = server.GetListStr(psList);
+            string sAnswer = pfQuestion(server);
             LastErrorMessage = server.LastErrorMessage;
-            return sItems;
+            return sAnswer;
+        }
+
+        private string List(string psList)
+        {
+            return Ask(server => server.GetListStr(psList));
         }
 
         public string AllBasesListStr { get { return List("BASES"); } }
@@ -62,18 +69,12 @@ namespace NETCTWVALID_02
         /// <summary>The user's sign-in data as XML, or "" with LastErrorMessage set.</summary>
         public string ValidateUser(string psUserName, string psPassword)
         {
-            NetctwValid server = Server;
-            string sXml = server.ValidateUser(psUserName, psPassword);
-            LastErrorMessage = server.LastErrorMessage;
-            return sXml;
+            return Ask(server => server.ValidateUser(psUserName, psPassword));
         }
 
         public string GetMainMenuXml(string psGroupId, string psSecurityCrewType)
         {
-            NetctwValid server = Server;
-            string sXml = server.GetMainMenuXml(psGroupId, psSecurityCrewType);
-            LastErrorMessage = server.LastErrorMessage;
-            return sXml;
+            return Ask(server => server.GetMainMenuXml(psGroupId, psSecurityCrewType));
         }
     }
 }

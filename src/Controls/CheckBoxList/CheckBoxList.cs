@@ -27,11 +27,7 @@ namespace dalbenor.Controls.CheckBoxList
         /// <summary>Replaces the items with the codes of a string of fixed-width codes.</summary>
         public void SetItemsByText(string psItemsText, int piItemWidth)
         {
-            Items.Clear();
-            foreach (string sCode in Tools.Tools.SplitFixedWidth(psItemsText, piItemWidth))
-            {
-                Items.Add(new ListItem(sCode, sCode));
-            }
+            Tools.Tools.SetItemsByText(Items, psItemsText, piItemWidth);
         }
 
         /// <summary>

@@ -1,5 +1,3 @@
-using System.Web.UI.WebControls;
-
 namespace dalbenor.Controls.DropDownList
 {
     public class DropDownList : System.Web.UI.WebControls.DropDownList
@@ -10,11 +8,7 @@ namespace dalbenor.Controls.DropDownList
         /// </summary>
         public void SetItemsByText(string psItemsText, int piItemWidth)
         {
-            Items.Clear();
-            foreach (string sCode in Tools.Tools.SplitFixedWidth(psItemsText, piItemWidth))
-            {
-                Items.Add(new ListItem(sCode, sCode));
-            }
+            Tools.Tools.SetItemsByText(Items, psItemsText, piItemWidth);
         }
     }
 }
