@@ -23,7 +23,7 @@ stop
 mkdir -p "$RUN"
 dotnet build "$ROOT/src/dalbenor.csproj" -nologo -v q > "$RUN/build.log" || { cat "$RUN/build.log"; exit 1; }
 sed -i "s|tcp://127.0.0.1:[0-9]*|tcp://127.0.0.1:$REMOTING_PORT|" "$ROOT/src/bin/NETAllServers.exe.config"
-sed -e "s|@PORT@|$PORT|; s|@FCGI_PORT@|$FCGI_PORT|; s|@WEBROOT@|$ROOT/src|; s|@RUNDIR@|$RUN|g" "$ROOT/nginx.conf" > "$RUN/nginx.conf"
+sed -e "s|@USER@|$(id -un) $(id -gn)|; s|@PORT@|$PORT|; s|@FCGI_PORT@|$FCGI_PORT|; s|@WEBROOT@|$ROOT/src|; s|@RUNDIR@|$RUN|g" "$ROOT/nginx.conf" > "$RUN/nginx.conf"
 
 mono "$ROOT/stubs/NETAllServers/bin/NETAllServers.exe" "$REMOTING_PORT" "$ROOT/stubs/data" > "$RUN/server.log" 2>&1 &
 echo $! > "$RUN/server.pid"

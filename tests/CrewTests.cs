@@ -149,6 +149,7 @@ namespace dalbenor.Tests
             browser.Get("ctw4130.aspx");
             browser.Post("__EVENTTARGET", "dtDeptDate$btnDatePicker", "dtDeptDate$DayTextBox", "01/20/2027");
             Assert.Contains("<SCRIPT>PopupPicker('/Controls/','dtDeptDate_DayTextBox','01/20/2027',250,250);</SCRIPT>", browser.Html);
+            Assert.Contains("function PopupPicker(", browser.Get("Controls/PopupCalendar.js"));
             browser.Get("Controls/PopupCalendar.aspx?Ctl=dtDeptDate_DayTextBox&Date=01%2F20%2F2027");
             Assert.Contains("2027 January", browser.Html);
             Assert.Contains("javascript:SetDate(&#39;01/31/2027&#39;,&#39;dtDeptDate_DayTextBox&#39;);\">31</a>", browser.Html);
