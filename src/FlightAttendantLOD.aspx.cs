@@ -71,7 +71,7 @@ namespace dalbenor
                     caption = queryKeyValueArray[0];
                 }
             } 
-            mnuHorizontal.Caption = caption;
+            mnuHorizontal.Caption = Server.HtmlEncode(caption);
         }
 
         /// <summary>
@@ -114,7 +114,7 @@ namespace dalbenor
             { header.AddMessage("UpdateDataSetFromGUI:[" + err.Message + "]"); }
         }
 
-        private void SaveChanges()
+        private bool SaveChanges()
         {
             Dalbenor.Remoting.FlightAttendantLod comFlightAttendantLod = null;
             try
@@ -124,11 +124,13 @@ namespace dalbenor
                 // Only added, modified or deleted rows are sent as XML. GetChanges returns null
                 // when there are none, which btnSubmit_Click checks before calling this.
                 comFlightAttendantLod.SetXML(dsFlightAttendantLOD.GetChanges().GetXml(), CurrentSessionData.LoggedUserId);
+                return true;
             }
             catch (Exception err)
             {
                 header.AddMessage(err.Message);
                 if (comFlightAttendantLod != null) { header.AddMessage("SaveChanges COM:(" + comFlightAttendantLod.LastErrorMessage + ")"); }
+                return false;
             }
         }
 
@@ -228,9 +230,9 @@ namespace dalbenor
 
         protected void btnSubmit_Click(object sender, System.EventArgs e)
         {
-            if (dsFlightAttendantLOD.GetChanges() != null)
+            // A failed save keeps the edits on screen, with the error in the header.
+            if (dsFlightAttendantLOD.GetChanges() != null && SaveChanges())
             {
-                SaveChanges();
                 // Cleared and reloaded so the grids show what the backend now holds rather than
                 // the local edits.
                 dsFlightAttendantLOD.Clear();

@@ -148,6 +148,11 @@ namespace dalbenor
             string sPageName = Utils.General.GetPageName(Request.Path); // Path doesn't have query part
             SessionInfo sessionsInfo;
             bool lockTaken = false;
+            // Handlers without session state (script resources) have no session to check.
+            if (Context.Session == null)
+            {
+                return;
+            }
             try
             {
                 // for sessions management

@@ -195,9 +195,7 @@ namespace dalbenor
 		{
 			get
 			{
-				// "hh" is a 12-hour clock without AM/PM, so morning and afternoon times look the
-				// same.
-				return _dLastActivityTime.ToString("hh:mm:ss");
+				return _dLastActivityTime.ToString("HH:mm:ss");
 			}
 		}
 
@@ -205,7 +203,7 @@ namespace dalbenor
         {
             get
             {
-                return _dSessionStartTime.ToString("hh:mm:ss");
+                return _dSessionStartTime.ToString("HH:mm:ss");
             }
         }
     }

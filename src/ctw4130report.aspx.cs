@@ -107,10 +107,10 @@ namespace dalbenor {
             }
 
             if (!Page.IsPostBack) {
-                lblFlightNo.Text = FlightNo;
-                lblDeptDate.Text = DisplayDeptDate;
-                lblDeptCity.Text = DeptCity;
-                lblArrvCity.Text = ArrvCity;
+                lblFlightNo.Text = Server.HtmlEncode(FlightNo);
+                lblDeptDate.Text = Server.HtmlEncode(DisplayDeptDate);
+                lblDeptCity.Text = Server.HtmlEncode(DeptCity);
+                lblArrvCity.Text = Server.HtmlEncode(ArrvCity);
                 FillDataSetFromCOM(FlightNo, DeptDate, DeptCity, ArrvCity);
 
                 bool bInactiveFlight = dsFlightCrew.t_flight_info.Rows.Count > 0 &&
@@ -156,9 +156,11 @@ namespace dalbenor {
                 // Fill dataset with XML data
                 dsFlightCrew = (FlightCrewDataSet)Tools.Tools.FillDataSet(sXMLData, new FlightCrewDataSet());
             }
-            catch (System.Exception) {
+            catch (System.Exception ex) {
                 if ((nctw4130 != null) && (nctw4130.LastErrorMessage != "")) {
                     header.AddMessage(nctw4130.LastErrorMessage);
+                } else {
+                    header.AddMessage(ex.Message);
                 }
             }
         }

@@ -128,6 +128,9 @@ namespace dalbenor.Tests
             browser.Get("ctw4130report.aspx?FltNo=AC201&DeptDate=2026-12-18&DeptCity=YUL&ArrvCity=YYZ&DisplayDeptDate=12/18/2026");
             Assert.Contains("window.confirm('Flight number/date inactive for city pair. Continue?'))document.location = 'ctw4130.aspx'", browser.Html);
 
+            browser.Get(sAC101.Replace("=12/03/2026", "=12/03 %26 12/04"));
+            Assert.Contains("id=\"lblDeptDate\">12/03 &amp; 12/04</span>", browser.Html);
+
             browser.Get(sAC101 + "&Modal=1");
             Assert.Equal("Smith Brown Jones Diaz", Surnames(browser));
             Assert.DoesNotContain("Sign out", browser.Html);

@@ -67,7 +67,7 @@ namespace dalbenor.Tests
     {
     }
 
-    /// <summary>A browser session: keeps cookies, follows redirects, posts forms back with their state.</summary>
+    /// <summary>A browser session: names itself as a desktop browser, keeps cookies, follows redirects, posts forms back with their state.</summary>
     public class Browser
     {
         private readonly CookieContainer _cookies = new CookieContainer();
@@ -142,6 +142,7 @@ namespace dalbenor.Tests
         private string Send(HttpWebRequest prequest, byte[] pBody)
         {
             prequest.CookieContainer = _cookies;
+            prequest.UserAgent = "Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36";
             if (pBody != null)
             {
                 using (Stream s = prequest.GetRequestStream())

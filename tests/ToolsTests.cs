@@ -99,6 +99,10 @@ namespace dalbenor.Tests
             Assert.Equal("1", Utils.String.GetInfoFromExtra("a:1;b:2", "a"));
             Assert.Equal("2", Utils.String.GetInfoFromExtra("a:1;b:2", "b"));
             Assert.Null(Utils.String.GetInfoFromExtra("a:1;b:2", "c"));
+            Assert.Equal("2", Utils.String.GetInfoFromExtra("a:1;b:2;c:3", "b"));
+            Assert.Equal("3", Utils.String.GetInfoFromExtra("a:1;b:2;c:3", "c"));
+            Assert.Equal("2", Utils.String.GetInfoFromExtra("a:1;b:2;", "b"));
+            Assert.Equal("2", Utils.String.GetInfoFromExtra("a;b:2", "b"));
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Text.RegularExpressions;
+using System.Web;
 using Xunit;
 
 namespace dalbenor.Tests
@@ -22,6 +24,8 @@ namespace dalbenor.Tests
             browser.Post("__EVENTTARGET", "lstBidPeriods", "lstBidPeriods", "2027-01");
             Assert.Contains("<option value=\"5101\">P201 01/05/2027 FA</option>", browser.Html);
             Assert.DoesNotContain("P102", browser.Html);
+            browser.Get(HttpUtility.HtmlDecode(Regex.Match(browser.Html, "src=\"(/WebResource.axd[^\"]*)\"").Groups[1].Value));
+            Assert.EndsWith("/WebResource.axd", browser.Url.AbsolutePath);
         }
 
         [Fact]

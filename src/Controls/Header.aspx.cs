@@ -67,8 +67,8 @@ namespace dalbenor.Controls
             HyperLinkSignOut.Visible = ShowItemSignOut;
             HyperLinkFLiCA.Visible = ShowItemFLiCA;
             // Each separator shows only when links exist on both of its sides.
-            HomeFLiCASeparator.Visible = ShowItemFLiCA && ShowItemSignOut;
-            SignOutFLiCASeparator.Visible = ShowItemHome && (ShowItemFLiCA || ShowItemSignOut);
+            HomeFLiCASeparator.Visible = ShowItemHome && (ShowItemFLiCA || ShowItemSignOut);
+            SignOutFLiCASeparator.Visible = ShowItemFLiCA && ShowItemSignOut;
 
             // if its about to go to FLiCA, set the value to Session[Redirections.CurrentRedirection], otherwise let it empty since
             // its going to navigate out somewhere else, which invalidates the CurrentRedirection

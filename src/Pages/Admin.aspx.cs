@@ -256,7 +256,10 @@ namespace dalbenor.Pages {
 
             if (pbTimeout) {
                 try {
-                    piTimeout = (ushort)Convert.ToInt16(txtShutdownTimeout.Text);
+                    piTimeout = Convert.ToUInt16(txtShutdownTimeout.Text);
+                    // Shutdown takes the timeout in seconds as a UInt16, which holds at most 1092 minutes.
+                    if (piTimeout > ushort.MaxValue / 60)
+                        throw new OverflowException();
                 } catch {
                     SetInformation("Shutdown timeout is required and must be integer value.");
                     b = false;
@@ -401,7 +404,7 @@ namespace dalbenor.Pages {
 
         private void grdSessionsInfo_ItemDataBound(object sender, System.Web.UI.WebControls.DataGridItemEventArgs e)
         {
-            if (e.Item.ItemType == ListItemType.Item) {
+            if (e.Item.ItemType == ListItemType.Item || e.Item.ItemType == ListItemType.AlternatingItem) {
                 string sSessionID  = ((Label)e.Item.FindControl("lbSessionID")).Text;
                 if (sSessionID == Session.SessionID) {
                     e.Item.BackColor = System.Drawing.Color.FromArgb(255, 255, 204);

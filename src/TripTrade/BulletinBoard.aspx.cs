@@ -201,9 +201,8 @@ namespace dalbenor.TripTrade
         {
             DataRow[] rows;
             rows = dsBBRequests.BBRequests.Select("bbr_id = " + iBbrId);
-            // Select returns an empty array when no row matches, so rows[0] is read without a
-            // length check.
-            if (rows[0] != null)
+            // Select returns an empty array when no row matches.
+            if (rows.Length > 0)
             {
                 BulletinBoardDataSet.BBRequestsRow drBBRequests;
                 drBBRequests = (BulletinBoardDataSet.BBRequestsRow)rows[0];

@@ -113,7 +113,7 @@ namespace dalbenor.TripTrade
         private string GetOKButtonClickedJavaScript()
         {
             // The check runs in the browser only. The server side does not require a comment.
-            return "if(document.all." + edtComments.ClientID + ".value == ''){alert('Comment field can not be empty')} else{" +
+            return "if(document.all." + edtComments.ClientID + ".value == ''){alert('Comment field can not be empty'); return false;} else{" +
                    "window.returnValue='OK'; window.close();}";
         }
 

@@ -26,7 +26,7 @@ namespace dalbenor.TripTrade
             return HttpContext.Current.Cache[this.getCacheKey(sBidPeriod)] != null;
         }
 
-        public void refreshCache(string sBidPeriod)
+        public EmployeeListDataSet refreshCache(string sBidPeriod)
         {
             Employees employees = new Employees();
             employees.INIPath = ConfigurationManager.AppSettings.Get("strINIPath");
@@ -37,16 +37,19 @@ namespace dalbenor.TripTrade
 
             dalbenor.Tools.Tools.addToCacheWithTimeOut(this.getCacheKey(sBidPeriod), dsEmployees, 
                 6 * 3600);
+            return dsEmployees;
         }
 
         public EmployeeListDataSet GetEmployeeListDataSet(string sBidPeriod)
         {
-            if (!this.isCacheAvailable(sBidPeriod))
+            // Read once: the entry may expire between a check and a second read.
+            EmployeeListDataSet dsEmployees = (EmployeeListDataSet)HttpContext.Current.Cache[this.getCacheKey(sBidPeriod)];
+            if (dsEmployees == null)
             {
-                this.refreshCache(sBidPeriod);
+                dsEmployees = this.refreshCache(sBidPeriod);
             }
             
-            return (EmployeeListDataSet)HttpContext.Current.Cache[this.getCacheKey(sBidPeriod)];
+            return dsEmployees;
         }
     }
 }

@@ -155,13 +155,13 @@ namespace dalbenor.TripTrade
 				if (dsNewRequests.t_tt_request_groups.Count > 0)
 				{
 					rgRow.reqg_crew_comments_s = edtComments.Text;
-					// The box is cleared once its text is on the group row, so the comment is not
-					// resent on the next postback.
-					edtComments.Text = "";
 					strXmlToCom = dsNewRequests.GetXml();
 					pReqProvider.SetXml(
 						strXmlToCom,
 						CurrentSessionData.LoggedUserId);
+					// The box is cleared once the group is sent, so the comment is not resent on
+					// the next postback and stays when sending fails.
+					edtComments.Text = "";
 				}
 			}
 			catch (System.Exception ex)
@@ -211,15 +211,15 @@ namespace dalbenor.TripTrade
 
 		private void GetCrewMemberConfigurations()
 		{
-			// Loads configurations only for employee elements in the list; the employee rows are
-			// added to it afterwards.
-			ArrayList empIdTable = new ArrayList(_mmsElements.Count);
+			// Loads configurations for the selected employees, whose elements are made from them
+			// afterwards.
+			ArrayList empIdTable = new ArrayList(dsEmpList.t_tt_employees.Count);
 
-			foreach(MMSElement mmsel in _mmsElements)
+			foreach(EmployeeListDataSet.t_tt_employeesRow emp in dsEmpList.t_tt_employees)
 			{
-				if (mmsel is MMSElementEmployee)
+				if (emp.emp_selected_b == true)
 				{
-					empIdTable.Add(((MMSElementEmployee)mmsel).EmpId);
+					empIdTable.Add(emp.emp_id);
 				}
 			}
 
@@ -228,9 +228,9 @@ namespace dalbenor.TripTrade
 
 		private void AddMMSElementsEmployees(Dalbenor.Remoting.MasterSchedule pMSProvider)
 		{
-			GetCrewMemberConfigurations();
-
 			SelectOrAddLoggedUser();
+
+			GetCrewMemberConfigurations();
 
 			try
 			{

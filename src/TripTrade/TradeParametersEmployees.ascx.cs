@@ -104,8 +104,11 @@ namespace dalbenor.TripTrade
             // Get pubs datasets
             _refreshEmployes();
 
-            // Save dsMMS to session
-            Session[dsMMS.DataSetName] = dsMMS;
+            // Save dsMMS to session; the cache gives null when it has no list for the bid period
+            if (dsMMS != null)
+            {
+                Session[dsMMS.DataSetName] = dsMMS;
+            }
 
             dgEmployees.DataBind();
         }
@@ -428,9 +431,7 @@ namespace dalbenor.TripTrade
                         dtvMMS.Table = dsMMS.t_tt_employees;
                         dtvMMS.RowFilter = EmpSelectionFilter();
                         dtvMMS.Sort = "emp_id";
-                        // The grid is bound to the whole table rather than the view, so RowFilter
-                        // and Sort set above are not applied to what is displayed.
-                        dgEmployees.DataSource = dtvMMS.Table;
+                        dgEmployees.DataSource = dtvMMS;
                     }
                 }
             }

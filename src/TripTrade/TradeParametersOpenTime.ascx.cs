@@ -39,9 +39,8 @@ namespace dalbenor.TripTrade
         {
             get
             {
-                // The getter reads the include checkbox while the setter changes only the three
-                // lists, so they can disagree.
-                return chkIncludeOT.Enabled;
+                // The lists are set together, so the first stands for all three.
+                return lstBases.Enabled;
             }
             set
             {

@@ -14,16 +14,17 @@ namespace dalbenor.Utils
 		public static string GetInfoFromExtra(string sExtra,string Info)
 		{
 			Hashtable hashTable = new Hashtable();
-			// Splits into at most two parts, so only the first tag is parsed on its own and
-			// everything after the first ';' is treated as the second tag, whose value keeps any
-			// further pairs. Example: "a:1;b:2;c:3" gives a="1" and b="2;c:3".
-			string [] aTagValues = sExtra.Split(new char [] {';'} , 2);
+			// Every pair is parsed on its own. Example: "a:1;b:2;c:3" gives a="1", b="2" and c="3".
+			string [] aTagValues = sExtra.Split(new char [] {';'} , StringSplitOptions.RemoveEmptyEntries);
 			foreach (string tagValue in aTagValues)
 			{
 				string [] aTagValue = tagValue.Split(new char [] {':'} , 2);
-				// An entry without ':' throws IndexOutOfRangeException, and a repeated tag throws
-				// on Add; a missing tag makes the method return null.
-				hashTable.Add(aTagValue[0],aTagValue[1]);
+				// An entry without ':' is skipped, and a repeated tag throws on Add; a missing tag
+				// makes the method return null.
+				if (aTagValue.Length == 2)
+				{
+					hashTable.Add(aTagValue[0],aTagValue[1]);
+				}
 			}
 			return (string)hashTable[Info];
 		}
