@@ -47,7 +47,7 @@ namespace dalbenor
 		protected override void OnInit(EventArgs e)
 		{
 			//
-			// CODE2HTML: This call is required by the ASP.NET Web Form Designer.
+			// CODEGEN: This call is required by the ASP.NET Web Form Designer.
 			//
 			InitializeComponent();
 			base.OnInit(e);

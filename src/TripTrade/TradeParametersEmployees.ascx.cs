@@ -455,12 +455,12 @@ namespace dalbenor.TripTrade
 
 
 
-        #region Web Form Designer genera Code
+        #region Web Form Designer generated code
 
         protected override void OnInit(EventArgs e)
         {
             //
-            // CODE2HTML: Required by ASP.NET Web Form Designer.
+            // CODEGEN: This call is required by the ASP.NET Web Form Designer.
             //
             InitializeComponent();
             base.OnInit(e);
