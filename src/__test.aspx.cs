@@ -21,7 +21,7 @@ namespace dalbenor
 
             // The counter lives in application state, is shared by all sessions, and is not
             // incremented under a lock.
-            if (Application["_TestNo"] == null) { Application["_TestNo"] = (Int32)0; }
+            if (Application["_TestNo"] == null) { Application["_TestNo"] = 0; }
             Application["_TestNo"] = (Int32)Application["_TestNo"] + 1;
             // One log file per day, named from the server's local date.
             string sFile = @"C:\TEMP\dalbenor._test." + DateTime.Now.ToString("yyyyMMdd") + ".v3.log";

@@ -63,17 +63,15 @@ namespace dalbenor.Controls
         }
         protected void btnDatePicker_ServerClick(object sender, System.EventArgs e)
         {
-            string s1 = Tools.Tools.CreateLink("Controls/PopupCalendar.aspx?Ctl=") + DayTextBox.ClientID;
             string sHTMLPath = Tools.Tools.CreateLink("Controls/");
-            string s2 = "PopupPicker('" + 
+            string sPopupScript = "PopupPicker('" + 
                 sHTMLPath + "','" +
                 DayTextBox.ClientID + "','" +
                 ToString() + "',250,250);";
-            string s3 = Tools.Tools.GetShowModalDialogJS("Select Date", s1, 250, 250) + ";Form1.submit();";
             Page.ClientScript.RegisterStartupScript(
                 Page.GetType(),
                 "PopupCalendar2",
-                "<SCRIPT>" + s2 + "</SCRIPT>");
+                "<SCRIPT>" + sPopupScript + "</SCRIPT>");
         }
         public bool IsSet
         {

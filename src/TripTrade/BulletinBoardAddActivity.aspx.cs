@@ -193,7 +193,7 @@ namespace dalbenor.TripTrade
                 ListItem li = new ListItem();
                 li.Value = dr.prg_id.ToString();
                 li.Text = dr.prg_number_s + " " + dr.prg_date_d.ToString(CurrentSessionData.DateFormat)
-                    + " " + dr.prg_position_s.ToString();
+                    + " " + dr.prg_position_s;
                 this.lstPairings.Items.Add(li);
             }
             // The list is disabled when the chosen bid period returns no pairings.

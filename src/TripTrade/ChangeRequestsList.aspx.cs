@@ -84,7 +84,7 @@ namespace dalbenor.TripTrade
         {
             // When there are no groups, every action button is disabled, because each of them
             // needs a selected group.
-            bool btnState = ((DataTable)dsRequests.t_tt_request_groups).Rows.Count > 0;
+            bool btnState = dsRequests.t_tt_request_groups.Rows.Count > 0;
 
             btnSubmit.Enabled = btnState;
             btnCancel.Enabled = btnState;
@@ -100,7 +100,7 @@ namespace dalbenor.TripTrade
                 UpdateButtonStates();
                 // This returns early with no groups, because the selection code below indexes
                 // group 0.
-                if (((DataTable)dsRequests.t_tt_request_groups).Rows.Count == 0)
+                if (dsRequests.t_tt_request_groups.Rows.Count == 0)
                     return;
                 //
                 dgReqGroups.DataBind();
@@ -404,7 +404,7 @@ namespace dalbenor.TripTrade
             // footer included.
             Button btnAckn = (Button)this.dgReqGroups.Controls[0].Controls[0].FindControl("btnAcknowledge");
 
-            if (((DataTable)dsRequests.t_tt_request_groups).Rows.Count > 0)
+            if (dsRequests.t_tt_request_groups.Rows.Count > 0)
                 btnAckn.Enabled = true;
             else 
                 btnAckn.Enabled = false;
