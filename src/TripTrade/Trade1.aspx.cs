@@ -58,12 +58,12 @@ namespace dalbenor.TripTrade
 						dsOTList);
 				}
 
-				Dalbenor.Remoting.MasterSchedule provMSProvidereCOM = this.CreateMSProviderCOM();
+				Dalbenor.Remoting.MasterSchedule provMSProviderCOM = this.CreateMSProviderCOM();
 
 				// Order matters: elements must exist before the date range is computed, the range
 				// before requests are fetched, and requests merged before elements go to the
 				// control.
-				AddMMSElementsEmployees(provMSProvidereCOM);
+				AddMMSElementsEmployees(provMSProviderCOM);
 				AddMMSElementsOT();
 				SetMMSBidPeriod();
 

@@ -40,8 +40,8 @@ namespace dalbenor.Utils
 
             m_Assembly = Assembly.LoadFrom(sAssemblyFilename);
             m_Type = m_Assembly.GetType(progId + "." + progId);
-            ConstructorInfo GetConstructor = m_Type.GetConstructor(new Type[] { });
-            m_DCOMObject = GetConstructor.Invoke(null);
+            ConstructorInfo constructor = m_Type.GetConstructor(new Type[] { });
+            m_DCOMObject = constructor.Invoke(null);
         }
 
         /// <summary>
@@ -60,14 +60,14 @@ namespace dalbenor.Utils
         /// </summary>
         public void SetProperty(string psPropertyName, Object pValue)
         {
-            PropertyInfo o = m_Type.GetProperty(psPropertyName);
-            o.SetValue(m_DCOMObject, pValue, null);
+            PropertyInfo property = m_Type.GetProperty(psPropertyName);
+            property.SetValue(m_DCOMObject, pValue, null);
         }
 
         public Object GetProperty(string psPropertyName)
         {
-            PropertyInfo o = m_Type.GetProperty(psPropertyName);
-            return o.GetValue(m_DCOMObject, null);
+            PropertyInfo property = m_Type.GetProperty(psPropertyName);
+            return property.GetValue(m_DCOMObject, null);
         }
 
         /// <summary>
